@@ -128,9 +128,9 @@ public class LogManager
         {
             // FileMode.Append creates the file if it is missing. Any failure is swallowed and that
             // entry is dropped.
-            using (FileStream fooStream = new FileStream(LogPath + FName + ".log", FileMode.Append))
+            using (FileStream fileStream = new FileStream(LogPath + FName + ".log", FileMode.Append))
             {
-                using (StreamWriter theWriter = new StreamWriter(fooStream))
+                using (StreamWriter theWriter = new StreamWriter(fileStream))
                 {
                     theWriter.WriteLine(NTime + " " + msg);
                     theWriter.Close();
