@@ -169,10 +169,9 @@ public class LogManager
             if (!dir.Exists) dir.Create();
             foreach (FileInfo file in dir.GetFiles())
             {
-                DateTime FileCreationTime = file.CreationTime;
                 // isLog_Time is a count of days. With 7, files created more than 7 days ago are
                 // deleted.
-                if (FileCreationTime < DateTime.Now - new TimeSpan((int)Cfg.Log.GetValue("isLog_Time"), 0, 0, 0))
+                if (file.CreationTime < DateTime.Now - new TimeSpan((int)Cfg.Log.GetValue("isLog_Time"), 0, 0, 0))
                 {
                     file.Delete();
                 }
