@@ -147,7 +147,7 @@ public class LogManager
     {
         // "Name" holds the current log file name as a yyyyMMddHHmmssffff stamp. It is replaced
         // when its day differs from today, giving one file per day.
-        if ((string)Cfg.Log.GetValue("Name") == null)
+        if (Cfg.Log.GetValue("Name") == null)
             Cfg.Log.SetValue("Name", DateTime.Now.ToString("yyyyMMddHHmmssffff"));
         DateTime RegDate = DateTime.ParseExact((string)Cfg.Log.GetValue("Name"), "yyyyMMddHHmmssffff", null);
         if (RegDate.ToString("yyyyMMdd") != DateTime.Now.ToString("yyyyMMdd"))
